@@ -39,8 +39,8 @@ namespace CheckProcessVizLicense
 
             foreach (string entry in tmp)
             {
-                string[] keyValue = entry.Split('=');
-                if (keyValue.Length == 2) // a valid entry contains a single '='
+                string[] keyValue = entry.Split(new[] { '=' }, 2);
+                if (keyValue.Length == 2) // a valid entry contains an '='; the key ends at the first one
                 {
                     keys.Add(keyValue[0]); // add the name to the key list
                 }

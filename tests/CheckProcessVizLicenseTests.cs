@@ -51,13 +51,13 @@ namespace CheckProcessVizLicense
         }
 
         [Fact]
-        public void SectionListsOnlyItsOwnKeysWithASingleEquals()
+        public void SectionListsOnlyItsOwnKeysAndKeepsAnEqualsInAValue()
         {
             string ini = Path.GetTempFileName();
             try
             {
                 File.WriteAllText(ini, "[General]\nPath=/opt/ProcessViz.exe\nQuery=a=b\nProcessVizLicensed=False\n[Exception]\nIsLicensed=no\n");
-                Assert.Equal(new[] { "Path", "ProcessVizLicensed" }, ApplicationSettings.ReadValue("General", ini));
+                Assert.Equal(new[] { "Path", "Query", "ProcessVizLicensed" }, ApplicationSettings.ReadValue("General", ini));
             }
             finally
             {
