@@ -35,9 +35,9 @@ namespace CheckProcessVizLicense
             GetPrivateProfileSection(sectionName, buffer, 4 * 1024, Path);
 
             // Convert the buffer to a string and trim the end (whitespace).
-            string[] tmp = Encoding.ASCII.GetString(buffer).Trim('\0').Split('\0');
+            string[] entries = Encoding.ASCII.GetString(buffer).Trim('\0').Split('\0');
 
-            foreach (string entry in tmp)
+            foreach (string entry in entries)
             {
                 string[] keyValue = entry.Split(new[] { '=' }, 2);
                 if (keyValue.Length == 2) // a valid entry contains an '='; the key ends at the first one
